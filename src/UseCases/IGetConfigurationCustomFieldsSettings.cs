@@ -1,0 +1,12 @@
+using Lordetro.Aquadvanced.Worksites.Application.Ports;
+using Lordetro.Aquadvanced.Worksites.Domain;
+
+namespace Lordetro.Aquadvanced.Worksites.Application.UseCases;
+
+/// <summary>
+/// Use case returning custom field settings for configurations.
+/// </summary>
+public interface IGetConfigurationCustomFieldsSettings
+{
+    Task<IEnumerable<GetCustomFieldsSettingsOutput>> Execute();
+}
