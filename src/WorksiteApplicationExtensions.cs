@@ -6,6 +6,7 @@ using Lordetro.Aquadvanced.Worksites.Application.Conflicts;
 using Lordetro.Aquadvanced.Worksites.Application.Management;
 using Lordetro.Aquadvanced.Worksites.Application.UseCases;
 using Lordetro.Em2s.Application.BuildingBlocks;
+using Lordetro.Aquadvanced.Worksites.Shared.Services;
 
 namespace Lordetro.Aquadvanced.Worksites.Application;
 
@@ -26,6 +27,7 @@ public static class WorksiteApplicationExtensions
         context.Services.AddTransient<IWorksiteTemplateManager, WorksiteTemplateManager>();
 
         context.Services.AddTransient<IWorksiteConflictsService, WorksiteConflictsService>();
+        context.Services.AddTransient(typeof(IResourceLocalizer<>), typeof(ResourceLocalizer<>));
 
         // Binds WorksiteOptions to the "Worksite" configuration section; keys missing there keep
         // the defaults set on the class.

@@ -1,6 +1,5 @@
 namespace Lordetro.Aquadvanced.Worksites.Application.Conflicts
 {
-    using OndeoSystems.Em2s;
     using Lordetro.Aquadvanced.Worksites.Domain;
     using Lordetro.Aquadvanced.Worksites.Shared.ExtensionMethods;
     using System;

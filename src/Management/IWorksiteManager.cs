@@ -1,6 +1,5 @@
 namespace Lordetro.Aquadvanced.Worksites.Application.Management
 {
-    using OndeoSystems.Em2s;
     using Lordetro.Aquadvanced.Worksites.Application.Ports;
     using Lordetro.Aquadvanced.Worksites.Domain;
     using System;

@@ -1,7 +1,7 @@
 namespace Lordetro.Aquadvanced.Worksites.Application.Management;
 
 using AutoMapper;
-using FendaVia.Em2s;
+using RallavikSystems.Em2s;
 using Lordetro.Aquadvanced.Worksites.Application.UseCases;
 using Lordetro.Aquadvanced.Worksites.Domain;
 

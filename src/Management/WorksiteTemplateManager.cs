@@ -190,7 +190,7 @@ internal class WorksiteTemplateManager : IWorksiteTemplateManager
         // all-skipped template writes nothing.
         if (configurationAdded)
         {
-            await worksiteRepository.AddWorksiteConfigurations(worksite, dataContainerId, addAccessBackAway: false, forceWorksiteToInactive);
+            await worksiteRepository.AddWorksiteConfigurations(worksite, dataContainerId, isTemplate: false, forceWorksiteToInactive);
         }
 
         return CreateOutput(forceWorksiteToInactive);

@@ -13,3 +13,9 @@ public class GetWorksitesForExportOutput
     /// </summary>
     public string ListSeparator => CultureInfo.CurrentUICulture.TextInfo.ListSeparator;
 }
+
+public class GetWorksitesForExportRowOutput
+{
+    public IEnumerable<string> RowData { get; set; }
+    public GetWorksitesForExportRowOutput() { }
+}

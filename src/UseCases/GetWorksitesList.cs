@@ -5,10 +5,6 @@ using Lordetro.Aquadvanced.Worksites.Application.Conflicts;
 using System.Text.Json;
 
 namespace Lordetro.Aquadvanced.Worksites.Application.UseCases;
-public interface IGetWorksites
-{
-    Task<IEnumerable<GetWorksitesOutput>> Execute(DateTime startDate, DateTime endDate, int dataContainerId = 1);
-}
 
 public class GetWorksitesOutput
 {

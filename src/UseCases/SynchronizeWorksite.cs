@@ -1,6 +1,5 @@
 using Lordetro.Aquadvanced.Worksites.Application.Conflicts;
 using Lordetro.Aquadvanced.Worksites.Application.Ports;
-using Lordetro.Aquadvanced.Worksites.Application.Validators;
 using Lordetro.Aquadvanced.Worksites.Domain;
 using Lordetro.Aquadvanced.Worksites.Shared;
 using Lordetro.Em2s.Application.Authorization;

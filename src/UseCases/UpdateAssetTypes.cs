@@ -23,7 +23,7 @@ internal class UpdateAssetTypes : IUpdateAssetTypes, IUpdateReferentialData<Asse
     {
         // Duplicate inputs are dropped, with logging, before the domain conversion, so the
         // repository never receives the same entry twice.
-        var filteredInputs = inputs.FilterDuplicates(logger).ToDomain();
+        var filteredInputs = inputs.FilterDuplicates<AssetTypeModel, int>(logger).ToDomain();
         await assetTypeRepository.Update(filteredInputs);
     }
 }

@@ -18,7 +18,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
         {
             // Duplicates are filtered before mapping to the domain; the rule for what counts as a
             // duplicate and what gets logged lives in FilterDuplicates.
-            var filteredInputs = inputs.FilterDuplicates(logger);
+            var filteredInputs = inputs.FilterDuplicates<StatusModel, int>(logger);
             var inputsDomain = filteredInputs.ToDomain();
             await statusRepository.Update(inputsDomain);
         }

@@ -18,7 +18,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
         {
             // Duplicates are removed first, so the repository receives at most one entry per
             // duplicate as FilterDuplicates defines it.
-            var filteredInputs = inputs.FilterDuplicates(logger);
+            var filteredInputs = inputs.FilterDuplicates<UnitModel, int>(logger);
             var inputsDomain = filteredInputs.ToDomain();
             await unitRepository.Update(inputsDomain);
         }

@@ -25,7 +25,7 @@ public class WorksiteValidator
     {
         var validationResult = new ValidateAndTranslateResult { Valid = true };
 
-        if (statusValidationContext == StatusValidationContext.WorksiteCreation)
+        if (statusValidationContext == StatusValidationContext.Creation)
         {
             // Only new worksites are forced active; updates keep their current active flag.
             destinationWorksite.IsActive = true;
@@ -241,11 +241,11 @@ public class WorksiteValidator
             return validationResult;
         }
 
-        // On creation only a status whose system status is None may be used without the
+        // On creation only a status whose system status is Provisional may be used without the
         // ChangeStatus permission; on update any change of status id needs it.
-        if (statusValidationContext == StatusValidationContext.WorksiteCreation)
+        if (statusValidationContext == StatusValidationContext.Creation)
         {
-            if (sourceStatus.SystemStatusId != SystemStatusId.None && !await this.CurrentUserHasPermission(WorksitePermissions.ChangeStatus))
+            if (sourceStatus.SystemStatusId != SystemStatus.Provisional && !await this.CurrentUserHasPermission(WorksitePermissions.ChangeStatus))
             {
                 result.LogWarning(sourceWorksite.Id, "You are not allowed to create a worksite with a system status other than provisional");
                 return validationResult;
