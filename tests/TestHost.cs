@@ -1,0 +1,44 @@
+using FendaVia.Em2s.Runtime;
+using Lordetro.Aquadvanced.Worksites.Application.Management;
+using Lordetro.Aquadvanced.Worksites.Application.Ports;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Lordetro.Aquadvanced.Worksites.Infrastructure;
+
+namespace Lordetro.Aquadvanced.Worksites.Application.Tests;
+
+/// <summary>
+/// Builds the service provider as the example host does, from its appsettings.json and seed data;
+/// the permissions granted can be narrowed. It injects the example's small patrimony.
+/// </summary>
+internal static class TestHost
+{
+    public static readonly Guid Sector = Guid.Parse("a1000000-0000-0000-0000-000000000001");
+    public static readonly Guid Valve = Guid.Parse("a1000000-0000-0000-0000-000000000002");
+    public static readonly Guid Pump = Guid.Parse("a1000000-0000-0000-0000-000000000003");
+
+    public static async Task<ServiceProvider> StartAsync(string[]? permissions = null)
+    {
+        var builder = new ConfigurationBuilder().SetBasePath(AppContext.BaseDirectory).AddJsonFile("appsettings.json");
+        if (permissions is not null)
+        {
+            builder.AddInMemoryCollection(Enumerable.Range(0, 6).Select(i =>
+                new KeyValuePair<string, string?>($"Authorization:Permissions:{i}", i < permissions.Length ? permissions[i] : "none")));
+        }
+
+        var configuration = builder.Build();
+        var services = new ServiceCollection();
+        services.AddLogging();
+        new RuntimeInitializationContext(services, configuration).ConfigureWorksiteApplication();
+        services.AddInMemoryWorksiteInfrastructure(configuration);
+        var provider = services.BuildServiceProvider();
+        await provider.GetRequiredService<IDataSeeder>().SeedReferentialDataAsync();
+        await provider.GetRequiredService<IWorksiteManager>().InjectPatrimony(
+        [
+            new AssetModel { Id = Sector, Name = "North sector", AssetTypeCode = "SEC" },
+            new AssetModel { Id = Valve, Name = "Valve V1", ParentId = Sector, AssetTypeCode = "VLV", IsSelectable = true },
+            new AssetModel { Id = Pump, Name = "Pump P1", ParentId = Sector, AssetTypeCode = "PMP", IsSelectable = true }
+        ]);
+        return provider;
+    }
+}
