@@ -1,6 +1,7 @@
 using FendaVia.Em2s.Runtime;
 using Lordetro.Aquadvanced.Worksites.Application.Management;
 using Lordetro.Aquadvanced.Worksites.Application.Ports;
+using Lordetro.Aquadvanced.Worksites.Application.UseCases;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Lordetro.Aquadvanced.Worksites.Infrastructure;
@@ -9,7 +10,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Tests;
 
 /// <summary>
 /// Builds the service provider as the example host does, from its appsettings.json and seed data;
-/// the permissions granted can be narrowed. It injects the example's small patrimony.
+/// the permissions granted can be narrowed and settings overridden. It injects the example's small patrimony.
 /// </summary>
 internal static class TestHost
 {
@@ -17,7 +18,7 @@ internal static class TestHost
     public static readonly Guid Valve = Guid.Parse("a1000000-0000-0000-0000-000000000002");
     public static readonly Guid Pump = Guid.Parse("a1000000-0000-0000-0000-000000000003");
 
-    public static async Task<ServiceProvider> StartAsync(string[]? permissions = null)
+    public static async Task<ServiceProvider> StartAsync(string[]? permissions = null, Dictionary<string, string?>? settings = null)
     {
         var builder = new ConfigurationBuilder().SetBasePath(AppContext.BaseDirectory).AddJsonFile("appsettings.json");
         if (permissions is not null)
@@ -26,7 +27,7 @@ internal static class TestHost
                 new KeyValuePair<string, string?>($"Authorization:Permissions:{i}", i < permissions.Length ? permissions[i] : "none")));
         }
 
-        var configuration = builder.Build();
+        var configuration = builder.AddInMemoryCollection(settings ?? []).Build();
         var services = new ServiceCollection();
         services.AddLogging();
         new RuntimeInitializationContext(services, configuration).ConfigureWorksiteApplication();
@@ -41,4 +42,27 @@ internal static class TestHost
         ]);
         return provider;
     }
+
+    public static readonly DateTime Day = new(2026, 3, 2, 0, 0, 0, DateTimeKind.Utc);
+
+    public static Task<WorksiteOutput> CreateWorksiteAsync(this IServiceProvider provider, string name, int statusId = 1, bool isActive = true) =>
+        provider.GetRequiredService<ICreateWorksite>().Execute(new CreateWorksiteInput
+        {
+            Name = name,
+            StartDate = Day,
+            EndDate = Day.AddDays(5),
+            StatusId = statusId,
+            IsActive = isActive
+        }, "planner");
+
+    public static Task<AddWorksiteConfigurationOutput> AddConfigurationAsync(this IServiceProvider provider, Guid worksiteId, int constraintId, int fromDay = 1, int toDay = 2, Guid? assetId = null, int dataContainerId = 1) =>
+        provider.GetRequiredService<IAddWorksiteConfiguration>().Execute(worksiteId, new WorksiteConfigurationInput
+        {
+            StartDate = Day.AddDays(fromDay),
+            EndDate = Day.AddDays(toDay),
+            AssetId = assetId ?? Valve,
+            Label = $"Constraint {constraintId}",
+            ConstraintId = constraintId,
+            Value = constraintId == 2 ? 50 : null
+        }, dataContainerId);
 }

@@ -84,9 +84,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Permissions
 
         public static async Task AssertThatUserCanExportWorksite(this IAuthorizationChecker authorizationChecker)
         {
-            // Checks the Export permission, although the message speaks of creating a works
-            // record.
-            await AssertThatUserHasPermission(authorizationChecker, WorksitePermissions.Export, "User doesn't have permission to create worksite");
+            await AssertThatUserHasPermission(authorizationChecker, WorksitePermissions.Export, "User doesn't have permission to export worksites");
         }
 
         /// <summary>

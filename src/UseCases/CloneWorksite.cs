@@ -24,8 +24,8 @@ internal class CloneWorksite : ICloneWorksite
     }
 
     /// <summary>
-    /// The copy starts with the initial status and the given user. The bus message names the source
-    /// worksite id, not the id of the created copy.
+    /// The copy starts with the initial status and the given user. The bus message names the
+    /// created copy.
     /// </summary>
     public async Task<WorksiteOutput> Execute(Guid worksiteId, string userName, int dataContainerId = 1)
     {
@@ -34,7 +34,7 @@ internal class CloneWorksite : ICloneWorksite
         var initialStatus = await statusRepository.GetInitialStatus();
         var copy = Clone(worksite, initialStatus, userName, dataContainerId);
         var result = await worksiteRepository.Create(copy, dataContainerId);
-        worksitesBusService.Emit(new UpdateWorksiteMessage(dataContainerId: dataContainerId, worksiteId: worksiteId));
+        worksitesBusService.Emit(new UpdateWorksiteMessage(dataContainerId: dataContainerId, worksiteId: result.Id!.Value));
         return result.ToOutput();
     }
 

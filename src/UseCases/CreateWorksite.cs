@@ -37,9 +37,9 @@ internal class CreateWorksite : ICreateWorksite
         var reason = createWorksiteInput.ReasonId is not null ? await worksiteHandler.GetReasonById(createWorksiteInput.ReasonId.Value) : null;
         var @operator = createWorksiteInput.OperatorId is not null ? await worksiteHandler.GetOperatorById(createWorksiteInput.OperatorId.Value) : null;
 
-        // Picking any status other than Planned requires an extra permission, checked after the
-        // status lookup and before anything is created.
-        if (status.SystemStatusId != SystemStatus.Planned)
+        // Picking any status other than the default Provisional requires an extra permission,
+        // checked after the status lookup and before anything is created.
+        if (status.SystemStatusId != SystemStatus.Provisional)
         {
             await authorizationChecker.AssertThatUserCanSelectOtherStatusThanDefault();
         }

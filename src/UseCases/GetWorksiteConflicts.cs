@@ -25,8 +25,7 @@ public class GetWorksiteConflicts : IGetWorksiteConflicts
     public async Task<WorksiteConflictsOutput> Execute(Guid worksiteId, int dataContainerId = 1)
     {
         Worksite worksite = await GetWorksiteById(worksiteId, dataContainerId);
-        // The second argument is passed as 1 regardless of dataContainerId.
-        IReadOnlyCollection<ConflictedConstraint> conflicts = await conflictsHandler.GetForecastConflicts(worksite, 1);
+        IReadOnlyCollection<ConflictedConstraint> conflicts = await conflictsHandler.GetForecastConflicts(worksite, dataContainerId);
 
         return WorksiteConflictOutputMapping.ToOutput(conflicts);
     }

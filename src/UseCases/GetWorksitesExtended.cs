@@ -23,15 +23,16 @@ internal class GetWorksitesExtended : IGetWorksitesExtended
     /// <summary>
     /// Throws DateRangeException when startDate is after endDate; equal dates are accepted.
     /// </summary>
-    public async Task<IEnumerable<GetWorksitesExtendedOutput>> Execute(DateTime startDate, DateTime endDate, IEnumerable<SystemStatus> status, int dataContainerId = 1)
+    public async Task<IEnumerable<GetWorksitesExtendedOutput>> Execute(DateTime startDate, DateTime endDate, IEnumerable<SystemStatus>? status, int dataContainerId = 1)
     {
         if(startDate > endDate)
         {
             throw new DateRangeException("The startDate is greater than the endDate");
         }
 
-        // status is materialised once with ToList before the repository call.
-        var worksites = await worksiteRepository.GetWorksitesWithCustomFields(startDate, endDate, status.ToList(), dataContainerId);
+        // status is materialised once with ToList before the repository call; a null status means
+        // no status filter.
+        var worksites = await worksiteRepository.GetWorksitesWithCustomFields(startDate, endDate, status?.ToList(), dataContainerId);
         // Both setting lists are loaded in full, independent of the worksites, so every worksite
         // and configuration reports the same set of custom fields.
         var worksiteCustomFieldSettings = await worksiteCustomFieldSettingRepository.Get();
