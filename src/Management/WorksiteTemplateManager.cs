@@ -63,7 +63,7 @@ internal class WorksiteTemplateManager : IWorksiteTemplateManager
     public async Task<IReadOnlyCollection<TemplateError>> GetTemplateConfigurationsThatCannotBeAddedToWorksiteAsync(
         Guid templateId, Guid worksiteId, int dataContainerId)
     {
-        var template = await worksiteRepository.GetById(templateId);
+        var template = await worksiteRepository.GetById(templateId, WorksiteConstants.TemplateDataContainerId);
         if (template == null)
         {
             throw new NotFoundException();
@@ -123,7 +123,7 @@ internal class WorksiteTemplateManager : IWorksiteTemplateManager
     public async Task<AddTemplateConfigurationToWorksiteOutput> AddTemplateConfigurationToWorksiteAsync(
         Guid templateId, Guid worksiteId, int dataContainerId)
     {
-        var template = await worksiteRepository.GetById(templateId);
+        var template = await worksiteRepository.GetById(templateId, WorksiteConstants.TemplateDataContainerId);
         if (template == null)
         {
             throw new NotFoundException();
