@@ -10,7 +10,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Tests;
 
 /// <summary>
 /// Builds the service provider as the example host does, from its appsettings.json and seed data;
-/// the permissions granted can be narrowed and settings overridden. It injects the example's small patrimony.
+/// the permissions granted can be narrowed, settings overridden and services replaced. It injects the example's small patrimony.
 /// </summary>
 internal static class TestHost
 {
@@ -18,7 +18,7 @@ internal static class TestHost
     public static readonly Guid Valve = Guid.Parse("a1000000-0000-0000-0000-000000000002");
     public static readonly Guid Pump = Guid.Parse("a1000000-0000-0000-0000-000000000003");
 
-    public static async Task<ServiceProvider> StartAsync(string[]? permissions = null, Dictionary<string, string?>? settings = null)
+    public static async Task<ServiceProvider> StartAsync(string[]? permissions = null, Dictionary<string, string?>? settings = null, Action<IServiceCollection>? replace = null)
     {
         var builder = new ConfigurationBuilder().SetBasePath(AppContext.BaseDirectory).AddJsonFile("appsettings.json");
         if (permissions is not null)
@@ -32,6 +32,7 @@ internal static class TestHost
         services.AddLogging();
         new RuntimeInitializationContext(services, configuration).ConfigureWorksiteApplication();
         services.AddInMemoryWorksiteInfrastructure(configuration);
+        replace?.Invoke(services);
         var provider = services.BuildServiceProvider();
         await provider.GetRequiredService<IDataSeeder>().SeedReferentialDataAsync();
         await provider.GetRequiredService<IWorksiteManager>().InjectPatrimony(
