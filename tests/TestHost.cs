@@ -64,6 +64,7 @@ internal static class TestHost
             AssetId = assetId ?? Valve,
             Label = $"Constraint {constraintId}",
             ConstraintId = constraintId,
-            Value = constraintId == 2 ? 50 : null
+            Value = constraintId == 2 ? 50 : null,
+            UnitId = constraintId == 2 ? 1 : null
         }, dataContainerId);
 }
