@@ -4,6 +4,7 @@ using Lordetro.Aquadvanced.Worksites.Application.Ports;
 using Lordetro.Aquadvanced.Worksites.Application.UseCases;
 using Lordetro.Aquadvanced.Worksites.Domain;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Xunit;
 using static Lordetro.Aquadvanced.Worksites.Application.Tests.TestHost;
 
@@ -160,7 +161,8 @@ public class ConfigurationJobsTests
     [Fact]
     public async Task ATemplateAppliedToAnotherContainerReportsAndSkipsTheMissingAssets()
     {
-        await using var provider = await StartAsync();
+        var logs = new LogCollector();
+        await using var provider = await StartAsync(replace: services => services.AddSingleton<ILoggerProvider>(logs));
         var source = await provider.CreateWorksiteAsync("Source");
         await provider.AddConfigurationAsync(source.Id, 1);
         await provider.AddConfigurationAsync(source.Id, 3, assetId: Pump);
@@ -175,6 +177,7 @@ public class ConfigurationJobsTests
 
         Assert.Equal(("Constraint 1", "Patrimony-North sector-Valve V1"), (error.ConfigurationName, error.AssetPath));
         Assert.False(output.ForceWorksiteToInactive);
+        Assert.Contains("Patrimony-North sector-Valve V1", Assert.Single(logs.Warnings));
         var copied = Assert.Single((await provider.GetRequiredService<IGetWorksite>().Execute(target.Id, 2)).Configurations!);
         Assert.Equal(("Constraint 3", Day.AddDays(3), Day.AddDays(4)), (copied.Label, copied.StartDate, copied.EndDate));
     }

@@ -102,6 +102,10 @@ public class SynchronizationTests
         Assert.Empty((await StoredAsync(limited))["3"].Configurations);
         Assert.Contains(result.Logs, l => l.Message == "You are not allowed to delete worksites");
         Assert.Equal("Application name cannot be null or empty", Assert.Single((await synchronize.Synchronize(" ", [])).Logs).Message);
+        await using var reader = await StartAsync([]);
+        var refused = await reader.GetRequiredService<ISynchronizeWorksite>().Synchronize("gis", [Worksite("4")]);
+        Assert.Equal(("4", "You are not allowed to create worksites"), (Assert.Single(refused.Logs).WorksiteId, refused.Logs.Single().Message));
+        Assert.Empty(refused.AddedWorksitesIds);
     }
 
     [Fact]

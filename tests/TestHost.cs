@@ -4,6 +4,7 @@ using Lordetro.Aquadvanced.Worksites.Application.Ports;
 using Lordetro.Aquadvanced.Worksites.Application.UseCases;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Lordetro.Aquadvanced.Worksites.Infrastructure;
 
 namespace Lordetro.Aquadvanced.Worksites.Application.Tests;
@@ -67,4 +68,26 @@ internal static class TestHost
             Value = constraintId == 2 ? 50 : null,
             UnitId = constraintId == 2 ? 1 : null
         }, dataContainerId);
+}
+
+/// <summary>
+/// Keeps the warnings logged.
+/// </summary>
+internal sealed class LogCollector : ILoggerProvider, ILogger
+{
+    public List<string> Warnings { get; } = [];
+    public ILogger CreateLogger(string categoryName) => this;
+    public IDisposable? BeginScope<TState>(TState state) where TState : notnull => null;
+    public bool IsEnabled(LogLevel logLevel) => true;
+    public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
+    {
+        if (logLevel == LogLevel.Warning)
+        {
+            Warnings.Add(formatter(state, exception));
+        }
+    }
+
+    public void Dispose()
+    {
+    }
 }

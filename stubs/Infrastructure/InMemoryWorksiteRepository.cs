@@ -43,7 +43,7 @@ public class InMemoryWorksiteRepository : IWorksiteRepository
     /// </summary>
     public Task<IReadOnlyCollection<Configuration>> AddWorksiteConfigurations(Worksite worksite, int dataContainerId = 1, bool isTemplate = false, bool forceWorksiteToInactive = false)
     {
-        worksite.IsActive &= !forceWorksiteToInactive;
+        ForceToInactive(worksite, forceWorksiteToInactive);
         var added = Save(worksite, isTemplate ? TemplateDataContainerId : dataContainerId).Configurations;
         return Task.FromResult<IReadOnlyCollection<Configuration>>(added.Select(InMemoryStore.Copy).ToList());
     }
@@ -55,7 +55,7 @@ public class InMemoryWorksiteRepository : IWorksiteRepository
 
     public Task UpdateWorksiteConfiguration(Worksite worksite, Guid configurationId, int dataContainerId = 1, bool isTemplate = false, bool forceWorksiteToInactive = false)
     {
-        worksite.IsActive &= !forceWorksiteToInactive;
+        ForceToInactive(worksite, forceWorksiteToInactive);
         Save(worksite, isTemplate ? TemplateDataContainerId : dataContainerId);
         return Task.CompletedTask;
     }
@@ -213,6 +213,14 @@ public class InMemoryWorksiteRepository : IWorksiteRepository
         }
 
         return Task.CompletedTask;
+    }
+
+    private static void ForceToInactive(Worksite worksite, bool forceWorksiteToInactive)
+    {
+        if (forceWorksiteToInactive)
+        {
+            worksite.IsActive = false;
+        }
     }
 
     private static bool Overlaps(DateTime start, DateTime end, DateTime periodStart, DateTime periodEnd) => start <= periodEnd && end >= periodStart;
