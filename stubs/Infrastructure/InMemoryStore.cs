@@ -31,19 +31,22 @@ public class InMemoryStore
     /// <summary>
     /// A copy of the worksites, assets and histories, for a transaction to restore.
     /// </summary>
-    public (Dictionary<int, List<Worksite>>, Dictionary<int, List<Asset>>, List<(Guid, WorksiteHistory)>) Snapshot() =>
-        (Worksites.ToDictionary(e => e.Key, e => e.Value.Select(w => Copy(w)).ToList()),
-         Assets.ToDictionary(e => e.Key, e => e.Value.ToList()),
-         Histories.ToList());
-
-    public void Restore((Dictionary<int, List<Worksite>> Worksites, Dictionary<int, List<Asset>> Assets, List<(Guid WorksiteId, WorksiteHistory History)> Histories) snapshot)
+    public InMemoryStore Snapshot() => new()
     {
-        (Worksites, Assets, Histories) = snapshot;
+        Worksites = Worksites.ToDictionary(e => e.Key, e => e.Value.Select(w => Copy(w)).ToList()),
+        Assets = Assets.ToDictionary(e => e.Key, e => e.Value.ToList()),
+        Histories = Histories.ToList()
+    };
+
+    public void Restore(InMemoryStore snapshot)
+    {
+        Worksites = snapshot.Worksites;
+        Assets = snapshot.Assets;
+        Histories = snapshot.Histories;
     }
 
     /// <summary>
-    /// A deep copy of a worksite; the configurations kept are those the filter accepts. The copy
-    /// carries the worksite's histories.
+    /// A deep copy of a worksite; the configurations kept are those the filter accepts.
     /// </summary>
     public Worksite Copy(Worksite source, Func<Configuration, bool>? configurationFilter = null)
     {
@@ -56,8 +59,7 @@ public class InMemoryStore
             IsActive = source.IsActive,
             ExternId = source.ExternId,
             ExternApplication = source.ExternApplication,
-            CustomFields = source.CustomFields.ToList(),
-            Histories = Histories.Where(h => source.Id != null && h.WorksiteId == source.Id).Select(h => h.History).ToList()
+            CustomFields = source.CustomFields.ToList()
         };
         copy.SetReason(source.Reason, source.CustomReason);
         foreach (var configuration in source.Configurations.Where(configurationFilter ?? (_ => true)))

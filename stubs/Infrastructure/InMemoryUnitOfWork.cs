@@ -27,7 +27,7 @@ public class InMemoryUnitOfWork(InMemoryStore store) : IUnitOfWork
     /// </summary>
     public void RollbackTransaction() => current?.Rollback();
 
-    private sealed class InMemoryTransaction(InMemoryUnitOfWork unitOfWork, InMemoryStore store, (Dictionary<int, List<Domain.Worksite>>, Dictionary<int, List<Domain.Asset>>, List<(Guid, Domain.WorksiteHistory)>) snapshot) : IDbContextTransaction
+    private sealed class InMemoryTransaction(InMemoryUnitOfWork unitOfWork, InMemoryStore store, InMemoryStore snapshot) : IDbContextTransaction
     {
         public Guid TransactionId { get; } = Guid.NewGuid();
 

@@ -29,7 +29,7 @@ public class InMemoryWorksiteRepository : IWorksiteRepository
     }
 
     public Task<Worksite> GetById(Guid worksiteId, int dataContainerId = 1) =>
-        Task.FromResult(Find(worksiteId, dataContainerId) is { } worksite ? store.Copy(worksite) : null!);
+        Task.FromResult(Find(worksiteId, dataContainerId) is { } worksite ? Read(worksite) : null!);
 
     public Task Update(Worksite worksite, string userName, int dataContainerId = 1)
     {
@@ -228,7 +228,17 @@ public class InMemoryWorksiteRepository : IWorksiteRepository
     private Worksite? Find(Guid worksiteId, int dataContainerId) => store.WorksitesOf(dataContainerId).FirstOrDefault(w => w.Id == worksiteId);
 
     private Task<IEnumerable<Worksite>> Query(int dataContainerId, Func<Worksite, bool> filter, Func<Configuration, bool>? configurationFilter = null) =>
-        Task.FromResult<IEnumerable<Worksite>>(store.WorksitesOf(dataContainerId).Where(filter).Select(w => store.Copy(w, configurationFilter)).ToList());
+        Task.FromResult<IEnumerable<Worksite>>(store.WorksitesOf(dataContainerId).Where(filter).Select(w => Read(w, configurationFilter)).ToList());
+
+    /// <summary>
+    /// A copy of the stored worksite with its histories.
+    /// </summary>
+    private Worksite Read(Worksite stored, Func<Configuration, bool>? configurationFilter = null)
+    {
+        var worksite = store.Copy(stored, configurationFilter);
+        worksite.Histories = store.Histories.Where(h => h.WorksiteId == stored.Id).Select(h => h.History).ToList();
+        return worksite;
+    }
 
     private Task SaveAsync(Worksite worksite, int dataContainerId)
     {
