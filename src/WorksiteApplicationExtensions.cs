@@ -14,7 +14,8 @@ public static class WorksiteApplicationExtensions
 {
     /// <summary>
     /// Wires the worksite application layer: AutoMapper profiles from this assembly, every use
-    /// case, the managers, the conflicts service and the Worksite options section.
+    /// case, the managers, the conflicts service, the resource localizer and the Worksite options
+    /// section.
     /// </summary>
     public static RuntimeInitializationContext ConfigureWorksiteApplication(this RuntimeInitializationContext context)
     {
