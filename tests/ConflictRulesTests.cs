@@ -1,12 +1,12 @@
 using Lordetro.Aquadvanced.Worksites.Application.Conflicts;
 using Lordetro.Aquadvanced.Worksites.Domain;
 using Xunit;
+using static Lordetro.Aquadvanced.Worksites.Application.Tests.TestHost;
 
 namespace Lordetro.Aquadvanced.Worksites.Application.Tests;
 
 public class ConflictRulesTests
 {
-    private static readonly DateTime Day = new(2026, 3, 2, 0, 0, 0, DateTimeKind.Utc);
     private static readonly Asset Valve = new("Valve", true) { Id = Guid.NewGuid() };
     private static readonly AssetType ValveType = new("Valve", "VLV") { Id = 1 };
     private readonly WorksiteConflictsService service = new();

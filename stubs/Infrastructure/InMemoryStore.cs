@@ -48,7 +48,7 @@ public class InMemoryStore
     /// <summary>
     /// A deep copy of a worksite; the configurations kept are those the filter accepts.
     /// </summary>
-    public Worksite Copy(Worksite source, Func<Configuration, bool>? configurationFilter = null)
+    public static Worksite Copy(Worksite source, Func<Configuration, bool>? configurationFilter = null)
     {
         var copy = new Worksite(source.Name, source.StartDate, source.EndDate, source.CreationUser, source.CreationDate, source.Status!)
         {

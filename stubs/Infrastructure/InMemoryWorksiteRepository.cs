@@ -118,7 +118,7 @@ public class InMemoryWorksiteRepository : IWorksiteRepository
     {
         store.Worksites[newDataContainerId] = store.WorksitesOf(sourceDataContainerId)
             .Where(w => Overlaps(w.StartDate, w.EndDate, minDate ?? DateTime.MinValue, maxDate ?? DateTime.MaxValue))
-            .Select(w => store.Copy(w))
+            .Select(w => InMemoryStore.Copy(w))
             .ToList();
         store.Assets[newDataContainerId] = store.AssetsOf(sourceDataContainerId).ToList();
         return Task.CompletedTask;
@@ -235,7 +235,7 @@ public class InMemoryWorksiteRepository : IWorksiteRepository
     /// </summary>
     private Worksite Read(Worksite stored, Func<Configuration, bool>? configurationFilter = null)
     {
-        var worksite = store.Copy(stored, configurationFilter);
+        var worksite = InMemoryStore.Copy(stored, configurationFilter);
         worksite.Histories = store.Histories.Where(h => h.WorksiteId == stored.Id).Select(h => h.History).ToList();
         return worksite;
     }
@@ -266,11 +266,11 @@ public class InMemoryWorksiteRepository : IWorksiteRepository
         var index = worksites.FindIndex(w => w.Id == worksite.Id);
         if (index >= 0)
         {
-            worksites[index] = store.Copy(worksite);
+            worksites[index] = InMemoryStore.Copy(worksite);
         }
         else
         {
-            worksites.Add(store.Copy(worksite));
+            worksites.Add(InMemoryStore.Copy(worksite));
         }
 
         return (configurations, reroutings);
