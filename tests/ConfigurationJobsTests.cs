@@ -183,18 +183,22 @@ public class ConfigurationJobsTests
     }
 
     [Fact]
-    public async Task ATemplateWithBlockingConflictsDeactivatesTheWorksite()
+    public async Task ATemplateIsCheckedForConflictsInTheTargetContainer()
     {
         await using var provider = await StartAsync();
+        await provider.GetRequiredService<IWorksiteManager>().CreateDataContainerAsync(2);
         var source = await provider.CreateWorksiteAsync("Source");
         await provider.AddConfigurationAsync(source.Id, 2);
         var templates = provider.GetRequiredService<IWorksiteTemplateManager>();
         var template = await templates.CreateWorksiteTemplateAsync(source.Id, "planner");
-        var target = await provider.CreateWorksiteAsync("Target");
+        var first = await provider.CreateWorksiteAsync("First", dataContainerId: 2);
+        var second = await provider.CreateWorksiteAsync("Second", dataContainerId: 2);
 
-        var output = await templates.AddTemplateConfigurationToWorksiteAsync(template.Id, target.Id, 1);
+        var alone = await templates.AddTemplateConfigurationToWorksiteAsync(template.Id, first.Id, 2);
+        var clashing = await templates.AddTemplateConfigurationToWorksiteAsync(template.Id, second.Id, 2);
 
-        Assert.True(output.ForceWorksiteToInactive);
-        Assert.False((await provider.GetRequiredService<IGetWorksite>().Execute(target.Id)).IsActive);
+        Assert.Equal((false, true), (alone.ForceWorksiteToInactive, clashing.ForceWorksiteToInactive));
+        var getWorksite = provider.GetRequiredService<IGetWorksite>();
+        Assert.Equal((true, false), ((await getWorksite.Execute(first.Id, 2)).IsActive, (await getWorksite.Execute(second.Id, 2)).IsActive));
     }
 }

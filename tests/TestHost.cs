@@ -47,7 +47,7 @@ internal static class TestHost
 
     public static readonly DateTime Day = new(2026, 3, 2, 0, 0, 0, DateTimeKind.Utc);
 
-    public static Task<WorksiteOutput> CreateWorksiteAsync(this IServiceProvider provider, string name, int statusId = 1, bool isActive = true) =>
+    public static Task<WorksiteOutput> CreateWorksiteAsync(this IServiceProvider provider, string name, int statusId = 1, bool isActive = true, int dataContainerId = 1) =>
         provider.GetRequiredService<ICreateWorksite>().Execute(new CreateWorksiteInput
         {
             Name = name,
@@ -55,7 +55,7 @@ internal static class TestHost
             EndDate = Day.AddDays(5),
             StatusId = statusId,
             IsActive = isActive
-        }, "planner");
+        }, "planner", dataContainerId);
 
     public static Task<AddWorksiteConfigurationOutput> AddConfigurationAsync(this IServiceProvider provider, Guid worksiteId, int constraintId, int fromDay = 1, int toDay = 2, Guid? assetId = null, int dataContainerId = 1) =>
         provider.GetRequiredService<IAddWorksiteConfiguration>().Execute(worksiteId, new WorksiteConfigurationInput

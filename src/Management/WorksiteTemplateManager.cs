@@ -172,7 +172,7 @@ internal class WorksiteTemplateManager : IWorksiteTemplateManager
                 continue;
             }
 
-            var blockingConflictsCount = (await conflictsHandler.GetBlockingConflicts(worksite, configuration)).Count;
+            var blockingConflictsCount = (await conflictsHandler.GetBlockingConflicts(worksite, configuration, dataContainerId)).Count;
 
             // The worksite is forced inactive only if it is currently active and at least one
             // added configuration has blocking conflicts; a conflicting configuration is still
