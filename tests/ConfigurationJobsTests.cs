@@ -86,20 +86,30 @@ public class ConfigurationJobsTests
     }
 
     [Fact]
-    public async Task UpdateConvertsAQuantityValueFromItsDisplayUnit()
+    public async Task AddAndUpdateConvertAQuantityValueFromItsDisplayUnit()
     {
         await using var provider = await StartAsync();
         var worksite = await provider.CreateWorksiteAsync("Works");
-        var added = await provider.AddConfigurationAsync(worksite.Id, 3, assetId: Pump);
-        var input = Input(4, Pump);
-        input.Value = 36;
+        WorksiteConfigurationInput FlowOf36()
+        {
+            var input = Input(4, Pump);
+            input.Value = 36;
+            return input;
+        }
 
-        await provider.GetRequiredService<IUpdateWorksiteConfiguration>().Execute(worksite.Id, added.Id, input);
+        async Task<WorksiteConfigurationOutput> StoredAsync(Guid id)
+        {
+            var stored = Assert.Single((await provider.GetRequiredService<IGetWorksite>().Execute(worksite.Id)).Configurations!);
+            Assert.Equal((id, "m3/h", "Maximum flow"), (stored.Id, stored.Unit, stored.Constraint));
+            Assert.Equal(0.01, (double)stored.Value!.Value, 6);
+            return stored;
+        }
 
-        var stored = Assert.Single((await provider.GetRequiredService<IGetWorksite>().Execute(worksite.Id)).Configurations!);
-        Assert.Equal((added.Id, "m3/h", "Maximum flow"), (stored.Id, stored.Unit, stored.Constraint));
-        Assert.Equal(0.01, (double)stored.Value!.Value, 6);
-        Assert.Equal(input.StartDate, stored.StartDate);
+        var added = await provider.GetRequiredService<IAddWorksiteConfiguration>().Execute(worksite.Id, FlowOf36());
+        await StoredAsync(added.Id);
+        await provider.GetRequiredService<IUpdateWorksiteConfiguration>().Execute(worksite.Id, added.Id, FlowOf36());
+
+        Assert.Equal(FlowOf36().StartDate, (await StoredAsync(added.Id)).StartDate);
     }
 
     [Fact]

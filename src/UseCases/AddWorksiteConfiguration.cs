@@ -61,6 +61,16 @@ internal class AddWorksiteConfiguration : IAddWorksiteConfiguration
         Unit unit = input.UnitId is null ? null : await worksiteConfigurationHandler.GetUnitById(input);
         var constraint = await worksiteConfigurationHandler.GetConstraintById(input);
         var customFieldSettingsToDisplayed = await configurationCustomFieldSettingRepository.Get();
+        // When the constraint has a quantity and no unit was given, the value is taken as entered in
+        // the quantity's display unit and converted back, and the display symbol becomes the unit.
+        var quantity = constraint?.QuantityId is Guid quantityId && unit == null
+            ? entityStore.Entities.OfType<Quantity>().FirstOrDefault(c => quantityId == c.Id)
+            : null;
+        if (quantity?.Unit != null)
+        {
+            unit = new Unit(quantity.GetDisplayUnitSymbol());
+            input.Value = (decimal?)quantity.ConvertFromDisplayUnit((double?)input.Value);
+        }
 
         // Templates cover the whole time range, so any dates the caller sent are overwritten.
         if (isTemplate)
