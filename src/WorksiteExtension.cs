@@ -14,9 +14,7 @@ public static class WorksiteExtension
     {
         var label = quantity.GetDisplayUnitSymbol();
 
-        // quantity is dereferenced here without a null check, so a null quantity throws at this
-        // point even though the label lookup above accepts it.
-        if (quantity.DisplayConfiguration?.DisplayUnit != null)
+        if (quantity?.DisplayConfiguration?.DisplayUnit != null)
         {
             var convertedUnit = quantity.ConvertToDisplayUnit(value);
             if (convertedUnit != null)

@@ -163,6 +163,7 @@ public class ConfigurationJobsTests
         var configuration = Assert.Single(listed.Configurations);
         Assert.Equal((created.Id, "Works"), (listed.Id, listed.Name));
         Assert.Equal((DateTimeHelper.UtcMinValue, "m3/h", "North sector - Pump P1"), (configuration.StartDate, configuration.Unit, configuration.Asset));
+        Assert.Equal((5d, string.Empty), ((FendaVia.Em2s.Quantity?)null).GetConvertedDisplayValueAndUnitLabel(5));
         await templates.DeleteWorksiteTemplateAsync(created.Id);
         Assert.Empty(await templates.GetWorksiteTemplatesAsync());
         await Assert.ThrowsAsync<NotFoundException>(() => templates.DeleteWorksiteTemplateAsync(created.Id));
