@@ -1,76 +1,194 @@
-using System.Diagnostics.CodeAnalysis;
+using Lordetro.Aquadvanced.Worksites.Domain;
 
 namespace Lordetro.Aquadvanced.Worksites.Application.UseCases;
 
 /// <summary>
-/// Common shape for custom fields that an import could not match, tagged with the category they
-/// belong to.
+/// Collects what a sync run did: worksites to add, update or delete, inactive ids, deleted
+/// configurations, unknown custom fields and log entries for the report.
 /// </summary>
-public abstract class BaseUnknownField
+public class SynchronizationResult
 {
-    public string WorksiteId { get; init; } = null!;
-    public abstract CustomFieldCategory Category { get; }
-}
+    private readonly List<string> addedWorksitesIds = new();
+    private readonly List<string> updatedWorksitesIds = new();
+    private readonly List<string> deletedWorksitesIds = new();
+    private readonly List<Worksite> addedWorksites = new();
+    private readonly List<Worksite> updatedWorksites = new();
+    private readonly List<Worksite> deletedWorksites = new();
+    private readonly List<string> inactiveWorksites = new();
+    private readonly List<Guid> deletedConfigurationIds = new();
+    private readonly Dictionary<string, UnknownFieldElement> unknownFields = new();
+    private readonly List<SynchronizationLog> logs = new();
 
-/// <summary>
-/// One entry of a synchronization report; WorksiteId is null for messages that concern the whole
-/// run.
-/// </summary>
-public class SynchronizationLog
-{
-    public string? WorksiteId { get; init; }
-    public SynchronizationLogSeverity Severity { get; init; }
-    public string? Message { get; init; }
-}
+    public IReadOnlyCollection<string> AddedWorksitesIds => this.addedWorksitesIds;
+    public IReadOnlyCollection<string> UpdatedWorksitesIds => this.updatedWorksitesIds;
+    public IReadOnlyCollection<string> DeletedWorksitesIds => this.deletedWorksitesIds;
+    public IReadOnlyCollection<Worksite> AddedWorksites => this.addedWorksites;
+    public IReadOnlyCollection<Worksite> UpdatedWorksites => this.updatedWorksites;
+    public IReadOnlyCollection<Worksite> DeletedWorksites => this.deletedWorksites;
+    public IReadOnlyCollection<string> InactiveWorksites => this.inactiveWorksites;
+    public IReadOnlyCollection<Guid> DeletedConfigurationIds => this.deletedConfigurationIds;
+    public IEnumerable<BaseUnknownField> UnknownFields => this.unknownFields.Values.SelectMany(e => e.UnknownFields);
+    public IReadOnlyCollection<SynchronizationLog> Logs => this.logs;
 
-[ExcludeFromCodeCoverage]
-internal static class SynchronizationResultMessageExtension
-{
     /// <summary>
-    /// Overloads without a worksite id pass null so the message is recorded as run-wide.
+    /// These record ids only; the AddXxxWorksites methods below record the entity and its ExternId
+    /// together.
     /// </summary>
-    public static void LogInfo(this SynchronizationResult result, string worksiteId, string message)
+    public void AddAddedWorksitesIds(string id)
     {
-        result.LogEvent(SynchronizationLogSeverity.Info, worksiteId, message);
+        this.addedWorksitesIds.Add(id);
     }
 
-    public static void LogInfo(this SynchronizationResult result, string message)
+    public void AddUpdatedWorksitesIds(string id)
     {
-        result.LogInfo(null!, message);
+        this.updatedWorksitesIds.Add(id);
     }
 
-    public static void LogWarning(this SynchronizationResult result, string worksiteId, string message)
+    public void AddDeletedWorksitesIds(string id)
     {
-        result.LogEvent(SynchronizationLogSeverity.Warning, worksiteId, message);
+        this.deletedWorksitesIds.Add(id);
     }
 
-    public static void LogWarning(this SynchronizationResult result, string message)
+    /// <summary>
+    /// The ExternId is recorded next to the entity, so calling this and AddAddedWorksitesIds for
+    /// the same worksite lists its id twice.
+    /// </summary>
+    public void AddAddedWorksites(Worksite worksiteToAdd)
     {
-        result.LogWarning(null!, message);
+        this.addedWorksites.Add(worksiteToAdd);
+        this.addedWorksitesIds.Add(worksiteToAdd.ExternId);
     }
 
-    public static void LogError(this SynchronizationResult result, string worksiteId, string message)
+    public void AddUpdatedWorksites(Worksite worksiteToUpdate)
     {
-        result.LogEvent(SynchronizationLogSeverity.Error, worksiteId, message);
+        this.updatedWorksites.Add(worksiteToUpdate);
+        this.updatedWorksitesIds.Add(worksiteToUpdate.ExternId);
     }
 
-    public static void LogError(this SynchronizationResult result, string message)
+    public void AddDeletedWorksites(Worksite worksiteToDelete)
     {
-        result.LogError(null!, message);
+        this.deletedWorksites.Add(worksiteToDelete);
+        this.deletedWorksitesIds.Add(worksiteToDelete.ExternId);
     }
-}
 
-/// <summary>
-/// Pairs one configuration value with the custom field inputs that matched no known setting.
-/// </summary>
-public class WorksiteConfigurationCustomField
-{
-    public WorksiteConfigurationValue WorksiteConfiguration { get; init; } = null!;
-    public List<CustomFieldInput> UnknownFields { get; init; } = [];
-}
+    public void AddInactiveWorksites(List<string> worksiteIds)
+    {
+        this.inactiveWorksites.AddRange(worksiteIds);
+    }
 
-public class WorksiteConfigurationUnknownField : BaseUnknownField
-{
-    public List<WorksiteConfigurationCustomField> UnknownFields { get; init; } = [];
-    public override CustomFieldCategory Category => CustomFieldCategory.Configuration;
+    /// <summary>
+    /// The configuration must already have an Id; a null Id throws here.
+    /// </summary>
+    public void AddConfigurationAsDeleted(Configuration configurationToDelete)
+    {
+        this.deletedConfigurationIds.Add(configurationToDelete.Id!.Value);
+    }
+
+    /// <summary>
+    /// Drops the pending entity changes but keeps the id lists, inactive ids, unknown fields and
+    /// logs, so the report survives.
+    /// </summary>
+    internal void ClearChanges()
+    {
+        this.addedWorksites.Clear();
+        this.updatedWorksites.Clear();
+        this.deletedWorksites.Clear();
+        this.deletedConfigurationIds.Clear();
+    }
+
+    /// <summary>
+    /// Unknown fields are grouped by worksite id; the group is created on first use.
+    /// </summary>
+    public void AddUnknownField(string worksiteId, CustomFieldInput customField)
+    {
+        if (!this.unknownFields.TryGetValue(worksiteId, out var element))
+        {
+            this.unknownFields[worksiteId] = element = new UnknownFieldElement(worksiteId);
+        }
+
+        element.AddWorksiteCustomField(customField);
+    }
+
+    public void AddUnknownField(string worksiteId, WorksiteConfigurationValue configuration, CustomFieldInput customField)
+    {
+        if (!this.unknownFields.TryGetValue(worksiteId, out var element))
+        {
+            this.unknownFields[worksiteId] = element = new UnknownFieldElement(worksiteId);
+        }
+
+        element.AddWorksiteConfigurationField(configuration, customField);
+    }
+
+    public void LogEvent(SynchronizationLogSeverity severity, string worksiteId, string message)
+    {
+        this.logs.Add(new SynchronizationLog
+        {
+            Severity = severity,
+            WorksiteId = worksiteId,
+            Message = message
+        });
+    }
+
+    private sealed class UnknownFieldElement
+    {
+        private readonly string worksiteId;
+        private readonly List<CustomFieldInput> worksiteCustomFields = new();
+        private readonly Dictionary<WorksiteConfigurationValue, List<CustomFieldInput>> worksiteConfigurationCustomFields = new();
+
+        public UnknownFieldElement(string worksiteId)
+        {
+            this.worksiteId = worksiteId;
+        }
+
+        /// <summary>
+        /// Yields at most two entries per worksite: one for worksite custom fields and one for all
+        /// its configurations, each only when non-empty.
+        /// </summary>
+        public IEnumerable<BaseUnknownField> UnknownFields
+        {
+            get
+            {
+                if (this.worksiteCustomFields.Count > 0)
+                {
+                    yield return new WorksiteUnknownField
+                    {
+                        WorksiteId = this.worksiteId,
+                        UnknownFields = this.worksiteCustomFields
+                    };
+                }
+
+                if (this.worksiteConfigurationCustomFields.Count > 0)
+                {
+                    yield return new WorksiteConfigurationUnknownField
+                    {
+                        WorksiteId = this.worksiteId,
+                        UnknownFields = this.worksiteConfigurationCustomFields.Select(kv => new WorksiteConfigurationCustomField
+                        {
+                            WorksiteConfiguration = kv.Key,
+                            UnknownFields = kv.Value
+                        }).ToList()
+                    };
+                }
+            }
+        }
+
+        public void AddWorksiteCustomField(CustomFieldInput field)
+        {
+            this.worksiteCustomFields.Add(field);
+        }
+
+        /// <summary>
+        /// Configurations are grouped by the configuration object as dictionary key, so two values
+        /// that compare equal share one list.
+        /// </summary>
+        public void AddWorksiteConfigurationField(WorksiteConfigurationValue configuration, CustomFieldInput field)
+        {
+            if (!this.worksiteConfigurationCustomFields.TryGetValue(configuration, out var customFields))
+            {
+                this.worksiteConfigurationCustomFields[configuration] = customFields = new();
+            }
+
+            customFields.Add(field);
+        }
+    }
 }
