@@ -67,8 +67,8 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Conflicts
 
         public async Task<bool> HasConflict(Configuration configuration)
         {
-            // The data container is always 1 here; this method takes no dataContainerId parameter.
-            var registeredConstraints = await worksiteRepository.GetRegisteredConstraints(configuration.StartDate, configuration.EndDate, 1);
+            // The data container is always the default one here; this method takes no dataContainerId parameter.
+            var registeredConstraints = await worksiteRepository.GetRegisteredConstraints(configuration.StartDate, configuration.EndDate, WorksiteConstants.DefaultDataContainerId);
             return worksiteConflictsService.HasConflicts(registeredConstraints, configuration);
         }
 

@@ -21,5 +21,5 @@ public class AssetNotFoundTemplateError : TemplateError
 {
     public override TemplateErrorType Type => TemplateErrorType.AssetNotfound;
     public string AssetPath { get; init; }
-    public override string CodeError => "ASSET_NOT_FOUND";
+    public override string CodeError => TemplateErrorConstants.AssetNotFound;
 }

@@ -77,7 +77,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
         /// When no context getter was injected, the default data container 1 is used, so every call
         /// made through the shorter constructor works against the default container.
         /// </summary>
-        private int DataContainerId => worksiteContextGetter?.DataContainerId ?? 1;
+        private int DataContainerId => worksiteContextGetter?.DataContainerId ?? WorksiteConstants.DefaultDataContainerId;
 
         public async Task<IReadOnlyCollection<WorksiteDetails>> GetWorksitesAsync(WorksiteQueryCriteria request)
         {
@@ -104,7 +104,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
             {
                 throw new ArgumentException("The ids are identical");
             }
-            if (newDataContainerId == 1)
+            if (newDataContainerId == WorksiteConstants.DefaultDataContainerId)
             {
                 throw new ArgumentException("You cannot target default data container with id 1");
             }
@@ -116,7 +116,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
         /// </summary>
         public Task CreateDataContainerAsync(int newDataContainerId, DateTime? minDate = null,  DateTime? maxDate = null)
         {
-            return CloneDataContainerAsync(1, newDataContainerId, minDate, maxDate);
+            return CloneDataContainerAsync(WorksiteConstants.DefaultDataContainerId, newDataContainerId, minDate, maxDate);
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
         /// </summary>
         public Task DeleteDataContainerAsync(int dataContainerId) 
         {
-            if (dataContainerId == 1)
+            if (dataContainerId == WorksiteConstants.DefaultDataContainerId)
             {
                 throw new ArgumentException("You cannot delete default data container with id 1");
             }

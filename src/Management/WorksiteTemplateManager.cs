@@ -198,14 +198,13 @@ internal class WorksiteTemplateManager : IWorksiteTemplateManager
 
     public async Task DeleteWorksiteTemplateAsync(Guid templateId)
     {
-        // Templates are loaded and deleted with container id -1.
-        var template = await worksiteRepository.GetById(templateId, -1);
+        var template = await worksiteRepository.GetById(templateId, WorksiteConstants.TemplateDataContainerId);
         if (template == null)
         {
             throw new NotFoundException();
         }
 
-        await worksiteRepository.Delete(template, -1);
+        await worksiteRepository.Delete(template, WorksiteConstants.TemplateDataContainerId);
     }
 
     /// <summary>

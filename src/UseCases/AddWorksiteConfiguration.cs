@@ -51,9 +51,9 @@ internal class AddWorksiteConfiguration : IAddWorksiteConfiguration
     {
         await authorizationChecker.AssertThatUserCanAddWorksiteConfiguration();
 
-        // Templates live in data container -1; the worksite is read and the update message sent
-        // there, while the asset is still looked up in the caller's container.
-        var currentDataContainerId = isTemplate ? -1 : dataContainerId;
+        // Templates live in the template data container; the worksite is read and the update
+        // message sent there, while the asset is still looked up in the caller's container.
+        var currentDataContainerId = isTemplate ? WorksiteConstants.TemplateDataContainerId : dataContainerId;
         var worksite = await GetWorksiteById(worksiteId, currentDataContainerId);
         var asset = await worksiteConfigurationHandler.GetAssetById(input, dataContainerId);
         // A configuration without a unit is allowed; the unit is looked up only when UnitId is

@@ -18,8 +18,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
 
         public async Task<ConfigurationValidationResult<Asset>> ValidateAndGetConfigurationAsset(SynchronizationResult result, WorksiteToSynchronized newWorksite, WorksiteConfigurationValue configuration)
         {
-            // The second argument, 1, is passed unchanged to the lookup.
-            Asset? asset = await worksiteReferencesHandler.GetAssetById(configuration.AssetId, 1);
+            Asset? asset = await worksiteReferencesHandler.GetAssetById(configuration.AssetId, WorksiteConstants.DefaultDataContainerId);
             if (asset == null)
             {
                 result.LogWarning(newWorksite.Id, $"The asset with id \"{configuration.AssetId}\" has not been found for the configuration \"{configuration.Label}\"");

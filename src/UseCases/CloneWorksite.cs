@@ -62,9 +62,9 @@ internal class CloneWorksite : ICloneWorksite
             // The source's own configuration objects are modified and reused: their Id is cleared
             // so the repository treats them as new.
             configuration.Id = Guid.Empty;
-            // Configurations are template ones, with no date check, only when dataContainerId is
-            // -1, the template container.
-            copy.AddConfiguration(configuration, isTemplate: dataContainerId == -1);
+            // Configurations are template ones, with no date check, only when dataContainerId is the
+            // template container.
+            copy.AddConfiguration(configuration, isTemplate: dataContainerId == WorksiteConstants.TemplateDataContainerId);
         }
 
         foreach (var rerouting in worksite.Reroutings)

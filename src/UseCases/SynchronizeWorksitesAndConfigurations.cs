@@ -393,8 +393,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
 
         private async Task<ConflictImportResult> ManageConflicts(string applicationName, DateTime startDate, DateTime endDate, SynchronizationResult result)
         {
-            // The final argument, 1, is passed unchanged to the repository.
-            List<RegisteredConstraint> registeredConstraints = await worksiteRepository.GetRegisteredConstraints(startDate, endDate, 1);
+            List<RegisteredConstraint> registeredConstraints = await worksiteRepository.GetRegisteredConstraints(startDate, endDate, WorksiteConstants.DefaultDataContainerId);
             IEnumerable<Domain.Worksite> activeWorksites = await worksiteRepository.GetApplicationWorksites(applicationName, startDate, endDate);
 
             ConflictImportContext context = new ConflictImportContext(startDate, endDate, registeredConstraints, result.AddedWorksitesIds, result.UpdatedWorksitesIds, activeWorksites);

@@ -59,9 +59,9 @@ internal class UpdateWorksiteConfiguration : IUpdateWorksiteConfiguration
         bool isTemplate = false)
     {
         await this.authorizationChecker.AssertThatUserCanUpdateWorksiteConfiguration();
-        // Templates are read from data container -1; assets and persistence still use the caller's
-        // dataContainerId.
-        var currentDataContainerId = isTemplate ? -1 : dataContainerId;
+        // Templates are read from the template data container; assets and persistence still use
+        // the caller's dataContainerId.
+        var currentDataContainerId = isTemplate ? WorksiteConstants.TemplateDataContainerId : dataContainerId;
 
         var worksite = await this.GetWorksiteById(worksiteId, currentDataContainerId);
         var asset = await this.worksiteConfigurationHandler.GetAssetById(input, dataContainerId);
@@ -129,7 +129,8 @@ internal class UpdateWorksiteConfiguration : IUpdateWorksiteConfiguration
             isTemplate,
             forceWorksiteToInactive);
 
-        // The message carries -1 for templates, matching the container the worksite was read from.
+        // The message carries the template container for templates, matching the container the
+        // worksite was read from.
         this.worksitesBusService.Emit(new UpdateWorksiteMessage(currentDataContainerId, worksiteId));
 
         return CreateOutput(forceWorksiteToInactive);
