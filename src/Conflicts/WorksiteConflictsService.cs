@@ -132,7 +132,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Conflicts
 
             // Only clashes with constraints recorded on this same worksite count here. Clashes
             // with other worksites are handled by the later steps.
-            return registeredConstraintsInConflicts.Any(rc => RegisteredContraintIsOnCurrentWorksite(rc, worksite));
+            return registeredConstraintsInConflicts.Any(rc => RegisteredConstraintIsOnCurrentWorksite(rc, worksite));
         }
 
         #endregion
@@ -265,7 +265,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Conflicts
         /// </summary>
         private static bool BlockingConflictFilter(Worksite worksite, RegisteredConstraint rc)
         {
-            return (CurrrentWorksiteIsActive(worksite) && RegisteredContraintIsOnOtherActiveWorksite(rc, worksite)) || RegisteredContraintIsOnCurrentWorksite(rc, worksite);
+            return (CurrentWorksiteIsActive(worksite) && RegisteredConstraintIsOnOtherActiveWorksite(rc, worksite)) || RegisteredConstraintIsOnCurrentWorksite(rc, worksite);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Conflicts
         /// </summary>
         private static bool ForecastFilter(Worksite worksite, RegisteredConstraint rc)
         {
-            return RegisteredContraintIsOnOtherActiveWorksite(rc, worksite) || RegisteredContraintIsOnCurrentWorksite(rc, worksite);
+            return RegisteredConstraintIsOnOtherActiveWorksite(rc, worksite) || RegisteredConstraintIsOnCurrentWorksite(rc, worksite);
         }
 
         #endregion
@@ -284,17 +284,17 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Conflicts
         /// <summary>
         /// Reads the active flag copied onto the constraint, not the other worksite itself.
         /// </summary>
-        private static bool RegisteredContraintIsOnOtherActiveWorksite(RegisteredConstraint rc, Worksite w)
+        private static bool RegisteredConstraintIsOnOtherActiveWorksite(RegisteredConstraint rc, Worksite w)
         {
             return rc.WorksiteIsActive && rc.WorksiteId != w.Id;
         }
 
-        private static bool CurrrentWorksiteIsActive(Worksite w)
+        private static bool CurrentWorksiteIsActive(Worksite w)
         {
             return w.IsActive;
         }
 
-        private static bool RegisteredContraintIsOnCurrentWorksite(RegisteredConstraint rc, Worksite w)
+        private static bool RegisteredConstraintIsOnCurrentWorksite(RegisteredConstraint rc, Worksite w)
         {
             return rc.WorksiteId == w.Id;
         }

@@ -14,7 +14,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
         private readonly IWorksiteCustomFieldSettingRepository worksiteCustomFieldSettingRepository;
         private readonly IConfigurationCustomFieldSettingRepository configurationCustomFieldSettingRepository;
         private readonly IUpdateWorksiteCustomFieldsSettings updateWorksiteCustomFieldsSettings;
-        private readonly IUpdateConfigurationCustomFieldsSettings configurationCustomFieldsSettings;
+        private readonly IUpdateConfigurationCustomFieldsSettings updateConfigurationCustomFieldsSettings;
         private readonly IAssetTypeRepository assetTypeRepository;
         private readonly IAssetRepository assetRepository;
         private readonly IMapper mapper;
@@ -38,7 +38,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
                                IWorksiteCustomFieldSettingRepository worksiteCustomFieldSettingRepository,
                                IConfigurationCustomFieldSettingRepository configurationCustomFieldSettingRepository,
                                IUpdateWorksiteCustomFieldsSettings updateWorksiteCustomFieldsSettings,
-                               IUpdateConfigurationCustomFieldsSettings configurationCustomFieldsSettings,
+                               IUpdateConfigurationCustomFieldsSettings updateConfigurationCustomFieldsSettings,
                                IAssetTypeRepository assetTypeRepository,
                                IAssetRepository assetRepository,
                                IMapper mapper)
@@ -47,7 +47,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
             this.worksiteCustomFieldSettingRepository = worksiteCustomFieldSettingRepository;
             this.configurationCustomFieldSettingRepository = configurationCustomFieldSettingRepository;
             this.updateWorksiteCustomFieldsSettings = updateWorksiteCustomFieldsSettings;
-            this.configurationCustomFieldsSettings = configurationCustomFieldsSettings;
+            this.updateConfigurationCustomFieldsSettings = updateConfigurationCustomFieldsSettings;
             this.assetTypeRepository = assetTypeRepository;
             this.assetRepository = assetRepository;
             this.mapper = mapper;
@@ -57,7 +57,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
                                IWorksiteCustomFieldSettingRepository worksiteCustomFieldSettingRepository,
                                IConfigurationCustomFieldSettingRepository configurationCustomFieldSettingRepository,
                                IUpdateWorksiteCustomFieldsSettings updateWorksiteCustomFieldsSettings,
-                               IUpdateConfigurationCustomFieldsSettings configurationCustomFieldsSettings,
+                               IUpdateConfigurationCustomFieldsSettings updateConfigurationCustomFieldsSettings,
                                IAssetTypeRepository assetTypeRepository,
                                IAssetRepository assetRepository,
                                IMapper mapper,
@@ -65,7 +65,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
                                                                                     worksiteCustomFieldSettingRepository,
                                                                                     configurationCustomFieldSettingRepository,
                                                                                     updateWorksiteCustomFieldsSettings,
-                                                                                    configurationCustomFieldsSettings,
+                                                                                    updateConfigurationCustomFieldsSettings,
                                                                                     assetTypeRepository,
                                                                                     assetRepository,
                                                                                     mapper)
@@ -174,7 +174,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
             var existingFields = (await this.configurationCustomFieldSettingRepository.Get()).ToList();
             var inputCustomFieldSettings = customFieldSettings.Select(Translate).ToArray();
             var inputs = MergeCustomFields(inputCustomFieldSettings, existingFields.ToArray());
-            await this.configurationCustomFieldsSettings.Execute(inputs);
+            await this.updateConfigurationCustomFieldsSettings.Execute(inputs);
         }
 
         /// <summary>
@@ -208,8 +208,8 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
         {
             // An existing field is kept as stored only when no input entry shares its Id, so
             // leaving a field out of the input does not remove it.
-            var needToRemoveFields = existingFields
-                .Where(nf => customFieldSettings.TrueForAll(ef => ef.Id != nf.Id));
+            var needToKeepFields = existingFields
+                .Where(ef => customFieldSettings.TrueForAll(nf => nf.Id != ef.Id));
 
             // For matching Ids the input version replaces the stored one; a duplicate Id in the
             // input yields one entry per duplicate.
@@ -223,10 +223,9 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Management
 
             // The three sequences are lazy and are evaluated only when the caller enumerates the
             // result.
-            var inputFields = needToRemoveFields.Select(f => mapper.Map<UpdateCustomFieldsSettingsInput>(f))
+            return needToKeepFields.Select(f => mapper.Map<UpdateCustomFieldsSettingsInput>(f))
                 .Concat(needToUpdateFields)
                 .Concat(needToAddFields);
-            return inputFields;
         }
     }
 }

@@ -8,6 +8,6 @@ public interface IStatusRepository
 {
     Task<IEnumerable<Status>> GetStatus();
     Task<Status> GetById(int statusId);
-    Task Update(IEnumerable<Status> isAny);
+    Task Update(IEnumerable<Status> status);
     Task<Status> GetInitialStatus();
 }

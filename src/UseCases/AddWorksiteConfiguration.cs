@@ -60,7 +60,7 @@ internal class AddWorksiteConfiguration : IAddWorksiteConfiguration
         // given.
         Unit unit = input.UnitId is null ? null : await worksiteConfigurationHandler.GetUnitById(input);
         var constraint = await worksiteConfigurationHandler.GetConstraintById(input);
-        var customFieldSettingsToDisplayed = await configurationCustomFieldSettingRepository.Get();
+        var configurationCustomFieldsSettings = await configurationCustomFieldSettingRepository.Get();
         // When the constraint has a quantity and no unit was given, the value is taken as entered in
         // the quantity's display unit and converted back, and the display symbol becomes the unit.
         var quantity = constraint?.QuantityId is Guid quantityId && unit == null
@@ -88,7 +88,7 @@ internal class AddWorksiteConfiguration : IAddWorksiteConfiguration
             input.EndDate = DateTimeHelper.Round(input.EndDate, TimeSpan.FromMinutes(timeRounded));
         }
 
-        var configurationToCreate = CreateConfigurationDomain(input, asset, unit, constraint, customFieldSettingsToDisplayed.ToList());
+        var configurationToCreate = CreateConfigurationDomain(input, asset, unit, constraint, configurationCustomFieldsSettings.ToList());
 
         // The conflict check runs only for active, non-template worksites, and before the
         // configuration is added so it compares the new one against the existing ones.

@@ -46,19 +46,19 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
             return result;
         }
 
-        private bool IsEqual(Configuration configuration, Configuration newConfiguration)
+        private bool IsEqual(Configuration newConfiguration, Configuration existingConfiguration)
         {
             // Custom fields are compared by the shown CustomFieldsComparer. Any difference there
             // makes the whole configuration count as different.
-            bool isCustomDataEqual = new CustomFieldsComparer().Equals(configuration.CustomFields, newConfiguration.CustomFields);
+            bool isCustomDataEqual = new CustomFieldsComparer().Equals(existingConfiguration.CustomFields, newConfiguration.CustomFields);
 
-            bool areConfigurationsEqual = configuration.StartDate == newConfiguration.StartDate
-                && configuration.EndDate == newConfiguration.EndDate
-                && configuration.Asset.Id == newConfiguration.Asset.Id
-                && configuration.Label == newConfiguration.Label
-                && configuration.Constraint.Id == newConfiguration.Constraint.Id
-                && configuration.Value == newConfiguration.Value
-                && configuration.Unit?.Id == newConfiguration.Unit?.Id;
+            bool areConfigurationsEqual = newConfiguration.StartDate == existingConfiguration.StartDate
+                && newConfiguration.EndDate == existingConfiguration.EndDate
+                && newConfiguration.Asset.Id == existingConfiguration.Asset.Id
+                && newConfiguration.Label == existingConfiguration.Label
+                && newConfiguration.Constraint.Id == existingConfiguration.Constraint.Id
+                && newConfiguration.Value == existingConfiguration.Value
+                && newConfiguration.Unit?.Id == existingConfiguration.Unit?.Id;
 
             return areConfigurationsEqual && isCustomDataEqual;
         }

@@ -9,13 +9,13 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
     /// </summary>
     public class CustomFieldEqualityComparer : IEqualityComparer<CustomField>
     {
-        public bool Equals(CustomField customField, CustomField newCustomFiel1)
+        public bool Equals(CustomField customField, CustomField newCustomField)
         {
-            return customField.CustomFieldSetting.Id == newCustomFiel1.CustomFieldSetting.Id
-                && customField.Boolean == newCustomFiel1.Boolean
-                && customField.DateTime?.Ticks == newCustomFiel1.DateTime?.Ticks
-                && customField.Number == newCustomFiel1.Number
-                && customField.Text == newCustomFiel1.Text;
+            return customField.CustomFieldSetting.Id == newCustomField.CustomFieldSetting.Id
+                && customField.Boolean == newCustomField.Boolean
+                && customField.DateTime?.Ticks == newCustomField.DateTime?.Ticks
+                && customField.Number == newCustomField.Number
+                && customField.Text == newCustomField.Text;
         }
 
         public int GetHashCode(CustomField customField)

@@ -12,8 +12,8 @@ public class CustomFieldsComparer
     {
         var comparer = new CustomFieldEqualityComparer();
         // A null existing list counts as empty, so null and an empty new list compare equal.
-        var hashset1 = new HashSet<CustomField>((existingCustomFields ?? new List<CustomField>()), comparer);
-                var hashset2 = new HashSet<CustomField>(newCustomFields ?? new List<CustomField>(), comparer);
-        return hashset1.SetEquals(hashset2);
+        var existingCustomFieldSet = new HashSet<CustomField>(existingCustomFields ?? new List<CustomField>(), comparer);
+        var newCustomFieldSet = new HashSet<CustomField>(newCustomFields ?? new List<CustomField>(), comparer);
+        return existingCustomFieldSet.SetEquals(newCustomFieldSet);
     }
 }

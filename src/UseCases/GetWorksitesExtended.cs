@@ -39,6 +39,6 @@ internal class GetWorksitesExtended : IGetWorksitesExtended
         var configurationCustomFieldSettings = await configurationCustomFieldSettingRepository.Get();
 
         // The result is a lazy sequence; mapping runs when the caller enumerates it.
-        return worksites.ToGetWorksitesExtentedOutputs(worksiteCustomFieldSettings, configurationCustomFieldSettings);
+        return worksites.ToGetWorksitesExtendedOutputs(worksiteCustomFieldSettings, configurationCustomFieldSettings);
     }
 }

@@ -7,10 +7,10 @@ internal static class GetWorksitesExtendedOutputMapping
     /// <summary>
     /// Lazy projection; each enumeration maps every worksite again.
     /// </summary>
-    public static IEnumerable<GetWorksitesExtendedOutput> ToGetWorksitesExtentedOutputs(this IEnumerable<Worksite> worksites, IEnumerable<CustomFieldSetting> worksiteCustomFieldSettings, IEnumerable<CustomFieldSetting> configurationCustomFieldSettings)
-        => worksites.Select(w => w.ToGetWorksitesExtentedOutput(worksiteCustomFieldSettings, configurationCustomFieldSettings));
+    public static IEnumerable<GetWorksitesExtendedOutput> ToGetWorksitesExtendedOutputs(this IEnumerable<Worksite> worksites, IEnumerable<CustomFieldSetting> worksiteCustomFieldSettings, IEnumerable<CustomFieldSetting> configurationCustomFieldSettings)
+        => worksites.Select(w => w.ToGetWorksitesExtendedOutput(worksiteCustomFieldSettings, configurationCustomFieldSettings));
 
-    public static GetWorksitesExtendedOutput ToGetWorksitesExtentedOutput(this Worksite worksite, IEnumerable<CustomFieldSetting> worksiteCustomFieldSettings, IEnumerable<CustomFieldSetting> configurationCustomFieldSettings)
+    public static GetWorksitesExtendedOutput ToGetWorksitesExtendedOutput(this Worksite worksite, IEnumerable<CustomFieldSetting> worksiteCustomFieldSettings, IEnumerable<CustomFieldSetting> configurationCustomFieldSettings)
         => new()
         {
             Id = worksite.Id.Value,

@@ -15,9 +15,9 @@ internal static class OperatorModelMapping
 
     public static IEnumerable<OperatorModel> ToModels(this IEnumerable<Operator> operators)
     {
-        foreach (var worksite in operators)
+        foreach (var op in operators)
         {
-            yield return worksite.ToModel();
+            yield return op.ToModel();
         }
     }
 

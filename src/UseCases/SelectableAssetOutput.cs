@@ -16,7 +16,7 @@ public class SelectableAssetOutput
 /// <summary>
 /// Maps assets to the flat shape used for selection lists.
 /// </summary>
-internal static class SelectableAssetOuputMapping
+internal static class SelectableAssetOutputMapping
 {
     public static IEnumerable<SelectableAssetOutput> ToOutput(this IEnumerable<Asset> assets)
     {

@@ -150,9 +150,9 @@ class SynchronizeWorksite : ISynchronizeWorksite
 
         // Created by the current user at the thread context's UTC time. Validation fills the
         // remaining fields.
-        var mewWorksite = new Worksite(identityService.CurrentUserId, ThreadContext.UtcNow);
+        var worksite = new Worksite(identityService.CurrentUserId, ThreadContext.UtcNow);
 
-        var createResult = await ValidateAndTranslateWorksite(result, applicationName, newWorksite, mewWorksite, StatusValidationContext.Creation);
+        var createResult = await ValidateAndTranslateWorksite(result, applicationName, newWorksite, worksite, StatusValidationContext.Creation);
 
         if (!createResult.Valid)
             return;
@@ -165,7 +165,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
         }
         else
         {
-            await CreateWorksiteConfiguration(result, newWorksite, mewWorksite);
+            await CreateWorksiteConfiguration(result, newWorksite, worksite);
         }
 
         // Settings are fetched again for every created worksite and keyed by setting id. Duplicate
@@ -175,12 +175,12 @@ class SynchronizeWorksite : ISynchronizeWorksite
 
         // ToList forces the lazy iterator to run, so custom-field warnings are logged here, before
         // Create is called.
-        mewWorksite.CustomFields = ValidateAndTranslateWorksiteCustomFields(result,
-                                                                            newWorksite.Id,
-                                                                            newWorksite.CustomFields,
-                                                                            fieldSettings).ToList();
+        worksite.CustomFields = ValidateAndTranslateWorksiteCustomFields(result,
+                                                                         newWorksite.Id,
+                                                                         newWorksite.CustomFields,
+                                                                         fieldSettings).ToList();
 
-        await worksiteRepository.Create(mewWorksite);
+        await worksiteRepository.Create(worksite);
         result.AddAddedWorksitesIds(newWorksite.Id);
     }
 
@@ -189,11 +189,11 @@ class SynchronizeWorksite : ISynchronizeWorksite
     /// conflicts, then domain rules. The first failure skips only that configuration and logs a
     /// warning.
     /// </summary>
-    private async Task CreateWorksiteConfiguration(SynchronizationResult result, WorksiteToSynchronized newWorksite, Worksite mewWorksite)
+    private async Task CreateWorksiteConfiguration(SynchronizationResult result, WorksiteToSynchronized newWorksite, Worksite worksite)
     {
         var settings = await configurationCustomFieldSettingRepository.Get();
 
-        var workSiteConfigurationCustomFieldSettings = settings.ToDictionary(f => f.Id);
+        var configurationCustomFieldSettings = settings.ToDictionary(f => f.Id);
 
         foreach (var configuration in newWorksite.Configurations)
         {
@@ -215,7 +215,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
             var customFields = ValidateAndTranslateWorksiteConfigurationCustomFields(result,
                                                                                      newWorksite.Id,
                                                                                      configuration,
-                                                                                     workSiteConfigurationCustomFieldSettings).ToList();
+                                                                                     configurationCustomFieldSettings).ToList();
 
             var newConfiguration = new Configuration(configuration.StartDate,
                                                      configuration.EndDate,
@@ -241,7 +241,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
                 // The false argument is passed through to the domain. A
                 // WorksiteBusinessRuleException thrown here is reported as a start date after the
                 // end date.
-                mewWorksite.AddConfiguration(newConfiguration, false);
+                worksite.AddConfiguration(newConfiguration, false);
             }
             catch (WorksiteBusinessRuleException)
             {
@@ -493,7 +493,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
         // changes.
         if (statusValidationContext == StatusValidationContext.Creation)
         {
-            if ((SystemStatus)status.SystemStatusId != SystemStatus.Provisional &&
+            if (status.SystemStatusId != SystemStatus.Provisional &&
                 !await CurrentUserHasPermission(WorksitePermissions.ChangeStatus))
             {
                 result.LogWarning(sourceWorksite.Id, $"You are not allowed to create a worksite with a system status other than provisional");
@@ -529,7 +529,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
                                                                                 Worksite destinationWorksite,
                                                                                 StatusValidationContext statusValidationContext)
     {
-        var result1 = new ValidateAndTranslateResult{Valid = true};
+        var validationResult = new ValidateAndTranslateResult{Valid = true};
 
         // Only new worksites are forced active. Updates leave IsActive as it is.
         if (statusValidationContext == StatusValidationContext.Creation)
@@ -546,25 +546,25 @@ class SynchronizeWorksite : ISynchronizeWorksite
         if (destinationWorksite.Code != sourceWorksite.Code)
         {
             destinationWorksite.Code = sourceWorksite.Code;
-            result1.Modified = true;
+            validationResult.Modified = true;
         }
 
         if (destinationWorksite.Description != sourceWorksite.Description)
         {
             destinationWorksite.Description = sourceWorksite.Description;
-            result1.Modified = true;
+            validationResult.Modified = true;
         }
 
-        var dateValidationResult = result1.Then(ValidateAndSetDates(result, sourceWorksite, destinationWorksite))
+        var datesAndNameValidationResult = validationResult.Then(ValidateAndSetDates(result, sourceWorksite, destinationWorksite))
                                           .Then(ValidateAndSetName(result, sourceWorksite, destinationWorksite));
 
         var operatorValidationResult = await ValidateAndSetOperator(result, sourceWorksite, destinationWorksite);
 
-        var operatorAndReasonValidationResult = dateValidationResult.Then(operatorValidationResult);
+        var datesNameAndOperatorValidationResult = datesAndNameValidationResult.Then(operatorValidationResult);
 
         var reasonValidationResult = await ValidateAndSetReason(result, sourceWorksite, destinationWorksite);
 
-        var overallValidation = operatorAndReasonValidationResult.Then(reasonValidationResult);
+        var overallValidation = datesNameAndOperatorValidationResult.Then(reasonValidationResult);
 
         var statusValidationResult = await ValidateAndSetStatus(result, sourceWorksite, destinationWorksite, statusValidationContext);
 
@@ -578,7 +578,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
     private IEnumerable<CustomField> ValidateAndTranslateWorksiteCustomFields(SynchronizationResult result,
                                                                               string worksiteId,
                                                                               IEnumerable<CustomFieldInput> customFields,
-                                                                              IReadOnlyDictionary<string, CustomFieldSetting> workSiteCustomFieldSettings)
+                                                                              IReadOnlyDictionary<string, CustomFieldSetting> worksiteCustomFieldSettings)
     {
         var processedCustomField = new HashSet<string>();
 
@@ -594,7 +594,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
 
             // Ids without a setting are collected as unknown fields rather than logged as
             // warnings.
-            if (!workSiteCustomFieldSettings.TryGetValue(customField.Id, out var setting))
+            if (!worksiteCustomFieldSettings.TryGetValue(customField.Id, out var setting))
             {
                 result.AddUnknownField(worksiteId, customField);
                 continue;
@@ -621,7 +621,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
     private IEnumerable<CustomField> ValidateAndTranslateWorksiteConfigurationCustomFields(SynchronizationResult result,
                                                                                            string worksiteId,
                                                                                            WorksiteConfigurationValue configuration,
-                                                                                           IReadOnlyDictionary<string, CustomFieldSetting> workSiteCustomFieldSettings)
+                                                                                           IReadOnlyDictionary<string, CustomFieldSetting> configurationCustomFieldSettings)
     {
         var processedCustomField = new HashSet<string>();
 
@@ -635,7 +635,7 @@ class SynchronizeWorksite : ISynchronizeWorksite
 
             processedCustomField.Add(customField.Id);
 
-            if (!workSiteCustomFieldSettings.TryGetValue(customField.Id, out var setting))
+            if (!configurationCustomFieldSettings.TryGetValue(customField.Id, out var setting))
             {
                 result.AddUnknownField(worksiteId, configuration, customField);
                 continue;

@@ -308,9 +308,9 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
             // Configurations are never modified in place: a changed one is deleted and a new one
             // is added.
             ConfigurationsComparer configurationsComparer = new ConfigurationsComparer(newConfigurations, existingConfigurations.ToList());
-            CompareConfigurationResult comparaisonResult = configurationsComparer.Build();
+            CompareConfigurationResult comparisonResult = configurationsComparer.Build();
 
-            foreach (Domain.Configuration configurationToAdd in comparaisonResult.ConfigurationsToAdd)
+            foreach (Domain.Configuration configurationToAdd in comparisonResult.ConfigurationsToAdd)
             {
                 try
                 {
@@ -328,7 +328,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
                 }
             }
 
-            foreach (Domain.Configuration configurationToDelete in comparaisonResult.ConfigurationsToDelete)
+            foreach (Domain.Configuration configurationToDelete in comparisonResult.ConfigurationsToDelete)
             {
                 try
                 {
@@ -343,7 +343,7 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
                 }
             }
 
-            return comparaisonResult.HasChanged;
+            return comparisonResult.HasChanged;
         }
 
         private async Task UpdateWorksite(SynchronizationResult result, SynchronizeUpdateContext context)

@@ -20,9 +20,9 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
         }
         public static IEnumerable<UnitModel> ToModels(this IEnumerable<Unit> units)
         {
-            foreach (var configuration in units)
+            foreach (var unit in units)
             {
-                yield return configuration.ToModel();
+                yield return unit.ToModel();
             }
         }
         /// <summary>

@@ -32,7 +32,7 @@ public sealed class WorksiteReferencesHandler
     private readonly IConstraintRepository constraintRepository;
 
     private Dictionary<string, CustomFieldSetting>? worksiteCustomFieldSettingsCache;
-    private Dictionary<string, CustomFieldSetting>? workSiteConfigurationCustomFieldSettingsCache;
+    private Dictionary<string, CustomFieldSetting>? configurationCustomFieldSettingsCache;
 
     public WorksiteReferencesHandler(
         IWorksiteCustomFieldSettingRepository worksiteCustomFieldSettingRepository,
@@ -148,11 +148,11 @@ public sealed class WorksiteReferencesHandler
 
     public async Task<Dictionary<string, CustomFieldSetting>> GetConfigurationCustomFieldSettings()
     {
-        if (workSiteConfigurationCustomFieldSettingsCache is not null) return workSiteConfigurationCustomFieldSettingsCache;
+        if (configurationCustomFieldSettingsCache is not null) return configurationCustomFieldSettingsCache;
 
-        var worksiteCustomFieldSettings = await configurationCustomFieldSettingRepository.Get();
-        workSiteConfigurationCustomFieldSettingsCache = worksiteCustomFieldSettings.ToDictionary(f => f.Id);
-        return workSiteConfigurationCustomFieldSettingsCache;
+        var configurationCustomFieldSettings = await configurationCustomFieldSettingRepository.Get();
+        configurationCustomFieldSettingsCache = configurationCustomFieldSettings.ToDictionary(f => f.Id);
+        return configurationCustomFieldSettingsCache;
     }
 }
 

@@ -38,11 +38,11 @@ internal static class WorksiteReroutingOutputMapping
     /// Lazily evaluated: each rerouting is mapped only when enumerated, and the source is read
     /// again on every enumeration.
     /// </summary>
-    public static IEnumerable<WorksiteReroutingOutput> ToOutput(this IEnumerable<Rerouting> configurations)
+    public static IEnumerable<WorksiteReroutingOutput> ToOutput(this IEnumerable<Rerouting> reroutings)
     {
-        foreach (var configuration in configurations)
+        foreach (var rerouting in reroutings)
         {
-            yield return configuration.ToOutput();
+            yield return rerouting.ToOutput();
         }
     }
 }

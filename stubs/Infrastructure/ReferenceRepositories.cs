@@ -86,9 +86,9 @@ public class InMemoryStatusRepository(InMemoryStore store) : IStatusRepository
 
     public Task<Status> GetById(int statusId) => Task.FromResult(store.Statuses.FirstOrDefault(s => s.Id == statusId)!);
 
-    public Task Update(IEnumerable<Status> isAny)
+    public Task Update(IEnumerable<Status> status)
     {
-        store.Statuses = isAny.ToList();
+        store.Statuses = status.ToList();
         return Task.CompletedTask;
     }
 
