@@ -40,8 +40,7 @@ internal class WorksiteTemplateManager : IWorksiteTemplateManager
         var worksiteTemplate =
             await worksiteRepository.CreateWorksiteTemplate(worksiteId, userName, dataContainerId);
 
-        var worksiteTemplateOutput = mapper.Map<WorksiteTemplate>(worksiteTemplate);
-        return worksiteTemplateOutput;
+        return mapper.Map<WorksiteTemplate>(worksiteTemplate);
     }
 
     public async Task<IReadOnlyCollection<WorksiteTemplate>> GetWorksiteTemplatesAsync()

@@ -44,7 +44,7 @@ internal class AddWorksiteRerouting : IAddWorksiteRerouting
     }
     private static AddWorksiteReroutingOutput CreateOutput(Rerouting rerouting)
     {
-        var worksiteReroutingOutput = new AddWorksiteReroutingOutput
+        return new AddWorksiteReroutingOutput
         {
             Id = rerouting.Id ?? Guid.Empty,
             StartDate = rerouting.StartDate,
@@ -56,7 +56,6 @@ internal class AddWorksiteRerouting : IAddWorksiteRerouting
             ModeId = (int)rerouting.Mode,
             Value = rerouting.Value,
         };
-        return worksiteReroutingOutput;
     }
     /// <summary>
     /// Throws NotFoundException when the repository returns null, so callers never get a null

@@ -38,7 +38,7 @@ internal class GetWorksiteRerouting : IGetWorksiteRerouting
 
     private GetWorksiteReroutingOutput CreateOutput(Rerouting rerouting)
     {
-        var reroutingOutput = new GetWorksiteReroutingOutput
+        return new GetWorksiteReroutingOutput
         {
             Id = rerouting.Id!.Value,
             StartDate = rerouting.StartDate,
@@ -50,7 +50,6 @@ internal class GetWorksiteRerouting : IGetWorksiteRerouting
             ModeId = (int)rerouting.Mode,
             Value = rerouting.Value
         };
-        return reroutingOutput;
     }
 }
 public class GetWorksiteReroutingOutput

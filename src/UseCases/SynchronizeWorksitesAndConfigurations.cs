@@ -263,9 +263,8 @@ namespace Lordetro.Aquadvanced.Worksites.Application.UseCases
                 await CreateOrUpdateWorksiteConfiguration(result, context.NewWorksite, worksite);
             }
 
-            List<CustomField> worksiteCustomFields = await new WorksiteCustomFieldsValidator(worksiteReferencesHandler)
+            worksite.CustomFields = await new WorksiteCustomFieldsValidator(worksiteReferencesHandler)
                 .ValidateAndTranslateWorksiteCustomFields(result, context.NewWorksite.Id, context.NewWorksite.CustomFields);
-            worksite.CustomFields = worksiteCustomFields.ToList();
 
             result.AddAddedWorksites(worksite);
         }

@@ -8,7 +8,7 @@ internal static class WorksiteOutputMapping
     /// </summary>
     public static WorksiteOutput ToOutput(this Domain.Worksite worksite)
     {
-        var worksiteOutput = new WorksiteOutput
+        return new WorksiteOutput
         {
             Id = worksite.Id ?? Guid.Empty,
             Name = worksite.Name,
@@ -27,7 +27,5 @@ internal static class WorksiteOutputMapping
             ExternId = worksite.ExternId,
             IsActive = worksite.IsActive,
         };
-
-        return worksiteOutput;
     }
 }
