@@ -67,7 +67,8 @@ namespace Lordetro.Aquadvanced.Worksites.Application.Conflicts
 
         public async Task<bool> HasConflict(Configuration configuration)
         {
-            // The data container is always the default one here; this method takes no dataContainerId parameter.
+            // The data container is always the default one here; this method takes no
+            // dataContainerId parameter.
             var registeredConstraints = await worksiteRepository.GetRegisteredConstraints(configuration.StartDate, configuration.EndDate, WorksiteConstants.DefaultDataContainerId);
             return worksiteConflictsService.HasConflicts(registeredConstraints, configuration);
         }
